@@ -142,7 +142,7 @@ namespace METS
             string strType = "";
 
             inCounter = 0;
-            blError = ErrorTypeValue.Err3;
+            blError = ErrorTypeValue.Edit;
             dictFileIDs = new Dictionary<string, string>();
             string strCurrentFile = "";
             bool blSetSec = false;
@@ -480,7 +480,7 @@ namespace METS
 
                             CreateAttribute(FileGrpMin, FileGrp.Min);
 
-                            CreateAttribute(FileGrpTmb, FileGrp.Thumbs);
+                            CreateAttribute(FileGrpTmb, FileGrp.Thumb);
 
                             FileClass.WriteLogFile("Edit_XML", "Batch Init beenden");
 
@@ -756,9 +756,9 @@ namespace METS
                         }
                         #endregion
 
-                        if (blError == ErrorTypeValue.Err3)
+                        if (blError == ErrorTypeValue.Edit)
                         {
-                            blError = ErrorTypeValue.Err7;
+                            blError = ErrorTypeValue.OK;
 
                         }
                         FileClass.WriteLogFile("Edit_XML", "Errormeldung: " + blError);
@@ -1523,7 +1523,7 @@ namespace METS
             catch (Exception ex)
             {
                 FileClass.WriteLogFile("Save_Doc", "Dateispeicherung abgebrochen Fehler: " + ex.Message);
-                SetError = ErrorTypeValue.Err3;
+                SetError = ErrorTypeValue.Edit;
                 throw;
             }
 
@@ -1559,7 +1559,7 @@ namespace METS
                         dictReturn = ReadFileFromSaft(xmlFileExt, clsFileValue);
                         FileClass.WriteLogFile("READ_META", "Verarbeitung SAFT beendet");
                         break;
-                    case ExportFileType.Ead:
+                    case ExportFileType.EAD:
                         FileClass.WriteLogFile("READ_META", "Verarbeitung EAD ");
                         dictReturn = ReadFileFromEad(xmlFileExt, clsFileValue);
                         FileClass.WriteLogFile("READ_META", "Verarbeitung EAD beendet");
@@ -1572,7 +1572,7 @@ namespace METS
 
             catch (Exception)
             {
-                SetError = ErrorTypeValue.Err12;
+                SetError = ErrorTypeValue.FM_Error;
                 FileClass.WriteLogFile("READ_META", "Verarbeitung abgebrochen");
                 throw;
             }
@@ -1692,13 +1692,13 @@ namespace METS
 
                 FileClass.WriteLogFile("READ_EAD", "LINQ beendet");
 
-                clsExt.Error = ErrorTypeValue.Err7;
+                clsExt.Error = ErrorTypeValue.OK;
                 #endregion
             }
             catch (Exception)
             {
 
-                clsExt.Error = ErrorTypeValue.Err5;
+                clsExt.Error = ErrorTypeValue.EAD;
                 throw;
             }
             finally
@@ -1739,12 +1739,12 @@ namespace METS
             try
             {
                 dictSAFT = LinQSAFT(clsKonv.ToXDocument(xmlFileDoc), clsFile);
-                clsExt.Error = ErrorTypeValue.Err7;
+                clsExt.Error = ErrorTypeValue.OK;
                 FileClass.WriteLogFile("READ_SAFT", "Verarbeitung beendet");
             }
             catch (Exception ex)
             {
-                clsExt.Error = ErrorTypeValue.Err6;
+                clsExt.Error = ErrorTypeValue.SAFT;
                 FileClass.WriteLogFile("READ_SAFT", "Verarbeitung abgebrochen");
                 throw ex;
             }
@@ -1835,12 +1835,12 @@ namespace METS
                     xmlAttr.Value = "MAX";
                     xmlFileGrp.Attributes.Append(xmlAttr);
                     break;
-                case FileGrp.Thumbs:
+                case FileGrp.Thumb:
                     xmlAttr = xmlDocReady.CreateAttribute("USE");
                     xmlAttr.Value = "THUMBS";
                     xmlFileGrp.Attributes.Append(xmlAttr);
                     break;
-                case FileGrp.Orig:
+                case FileGrp.Original:
                     xmlAttr = xmlDocReady.CreateAttribute("USE");
                     xmlAttr.Value = "ORIGINAL";
                     xmlFileGrp.Attributes.Append(xmlAttr);
@@ -2051,17 +2051,17 @@ namespace METS
                             if (blReturn)
                             {
                                 FileClass.WriteLogFile("Write_Back", "Verarbeitung SAFT erfolgreich");
-                                SetError = ErrorTypeValue.Err9;
+                                SetError = ErrorTypeValue.SAFT_Written;
                             }
                             else
                             {
                                 FileClass.WriteLogFile("Write_Back", "Verarbeitung SAFT fehlgeschlagen");
-                                SetError = ErrorTypeValue.Err11;
+                                SetError = ErrorTypeValue.SAFT_Error;
                             }
                             #endregion
                             break;
 
-                        case ExportFileType.Ead:
+                        case ExportFileType.EAD:
                             #region Ead
                             FileClass.WriteLogFile("Write_Back", "Verarbeitung EAD starten");
                             blReturn = WriteToEAD(clsFile, strDir, strSig);
@@ -2075,12 +2075,12 @@ namespace METS
                             if (blReturn)
                             {
                                 FileClass.WriteLogFile("Write_Back", "Verarbeitung EAD erfolgreich");
-                                SetError = ErrorTypeValue.Err8;
+                                SetError = ErrorTypeValue.EAD_Written;
                             }
                             else
                             {
                                 FileClass.WriteLogFile("Write_Back", "Verarbeitung EAD fehlgeschlagen");
-                                SetError = ErrorTypeValue.Err10;
+                                SetError = ErrorTypeValue.EAD_Error;
                             }
 
                             break;
@@ -2498,7 +2498,7 @@ namespace METS
                 case ExportFileType.Saft:
                     Filesig = ReadAllSignaturesSAFT(clsFile);
                     break;
-                case ExportFileType.Ead:
+                case ExportFileType.EAD:
                     Filesig = ReadAllSignaturesEAD(clsFile);
                     break;
                 default:

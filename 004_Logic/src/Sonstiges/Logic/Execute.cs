@@ -39,14 +39,14 @@ namespace METS
 
                 if (vorlagensuche == false)
                 {
-                    ErrorTypeValue errorvorlagensuche = ErrorTypeValue.ErrorGetVorlage;
+                    ErrorTypeValue errorvorlagensuche = ErrorTypeValue.Vorlage;
                     ReturnValue.ErrorValue = errorvorlagensuche;
                     File.WriteLogFile("Error_Vorlage", "Vorlage konnte nicht geladen werden");
                     return;
                 }
                 else
                 {
-                    ErrorTypeValue errorvorlagensuche = ErrorTypeValue.ErrorNoError;
+                    ErrorTypeValue errorvorlagensuche = ErrorTypeValue.OK;
                 }
                 File.WriteLogFile("Load_Vorlage", "Vorlage erfolgreich geladen ");
                 File.WriteLogFile("Load_Images", "Alle Dateien auslesen " );

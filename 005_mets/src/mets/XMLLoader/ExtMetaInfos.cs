@@ -29,7 +29,7 @@ namespace METS
         /// </summary>
         private string strRecordIdentifier;
         private string strGUID = "";
-        private ErrorTypeValue errPtr = ErrorTypeValue.MDEL_EAD;
+        private ErrorTypeValue errPtr = ErrorTypeValue.EAD;
 
 
         /// <summary>

@@ -29,7 +29,7 @@ namespace METS
         /// Kennung der Korpussquelle
         /// </summary>
         private string strRecordIdentifier;
-        private ErrorTypeValue errPtr = ErrorTypeValue.MDEL_EAD;
+        private ErrorTypeValue errPtr = ErrorTypeValue.EAD;
 
 
         /// <summary>
