@@ -530,7 +530,7 @@ namespace METS
 
 
                         string strMetaDir_d = "";
-                        if (curDir.Contains("\\"))
+                        if (curDir.Contains(Path.DirectorySeparatorChar))
                         {
                             string[] Folder_d = curDir.Split(new char[] { Path.DirectorySeparatorChar });
                             Folder_d = ClearEmptyElements(Folder_d);
@@ -853,7 +853,7 @@ namespace METS
 
                                             string[] strTmp = linqDiv.ToString().Split('%');
                                             strSec = strTmp[strTmp.Length - 1];
-                                            arrCheck = strSec.Split('\\');
+                                            arrCheck = strSec.Split(Path.DirectorySeparatorChar);
                                             strSec = arrCheck[arrCheck.Length - 1];
                                             strKey = dictFileIDs[strSec];
 
@@ -925,7 +925,7 @@ namespace METS
         private void BuildStructure(ref XmlNode structLink, string strDirPass = "", string strFile = "")
         {
             FileClass.WriteLogFile("Edit_XML", "Dateiaufbau");
-            if (curDir.Contains('\\'))
+            if (curDir.Contains(Path.DirectorySeparatorChar))
             {
                 Folder = curDir.Split(new char[] { Path.DirectorySeparatorChar });
                 Folder = ClearEmptyElements(Folder);
@@ -1208,7 +1208,7 @@ namespace METS
                         //
                         // Dateiname kommt vom EAD mit
                         //
-                        string[] arrPathEad = clsFileValue.EAD.Split('\\');
+                        string[] arrPathEad = clsFileValue.EAD.Split(Path.DirectorySeparatorChar);
                         string strPathEad = arrPathEad[arrPathEad.Count() - 1];
                         FileClass.WriteLogFile("READ_META", "Findbuch Name: " + strPathEad);
                         strPathUni = strPathUni + strPathEad;
@@ -1360,7 +1360,7 @@ namespace METS
                 }
 
 
-                arrImages = strImages.Split('\\');
+                arrImages = strImages.Split(Path.DirectorySeparatorChar);
                 strImage = arrImages[arrImages.Length - 1];
 
                 if (strImage.ToUpper().Contains("JPG"))
@@ -1484,7 +1484,7 @@ namespace METS
             try
             {
 
-                strFile = strImageFolder + "\\mets.xml";
+                strFile = Path.Combine(strImageFolder, "mets.xml");
 
                 FileClass.WriteLogFile("Save_Doc", "Dateispeicherung Pfad: " + strFile);
                 
@@ -2280,7 +2280,7 @@ namespace METS
                                         blReturn = true;
 
                                         string strPath = clsFile.ImageFolder.Replace(clsFile.SignaturOther, "");
-                                        string[] arrEAD = clsFile.EAD.Split('\\');
+                                        string[] arrEAD = clsFile.EAD.Split(Path.DirectorySeparatorChar);
                                         string strEAD = arrEAD[arrEAD.Count() - 1];
                                         string strPathUni = strPath + strEAD;
 

@@ -38,7 +38,7 @@ namespace METS
             SetValues = clsPassingvalues;
             try
             {
-                String strLogpath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\LOG\\";
+                String strLogpath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + Path.DirectorySeparatorChar + "LOG" + Path.DirectorySeparatorChar;
                 if (!Directory.Exists(strLogpath))
                     Directory.CreateDirectory(strLogpath);
 
@@ -312,7 +312,7 @@ namespace METS
             int iCount = 0;
             try
             {
-                String[] dir = getFiles(strPath, "*.jpg|", SearchOption.AllDirectories);
+                String[] dir = getFiles(strPath, "*.jpg", SearchOption.AllDirectories);
                 iCount = dir.Length;
             }
             catch (Exception)
