@@ -93,6 +93,34 @@ namespace METS.Tests
             return manager;
         }
 
+        /// <summary>
+        /// EAD-Findbuch im Standard-Namespace; strEinheiten sind c02-Einheiten unter einer c01-Sammlung
+        /// </summary>
+        public string Ead(string strEinheiten)
+        {
+            return Datei("findbuch.xml", "<ead xmlns=\"urn:isbn:1-931666-22-9\"><eadheader><filedesc><titlestmt><titleproper>Bestand</titleproper></titlestmt></filedesc></eadheader>"
+                + "<archdesc level=\"fonds\"><did><unittitle>Bestand</unittitle></did><dsc><c01 level=\"collection\"><did><unittitle>Akten</unittitle></did>"
+                + strEinheiten + "</c01></dsc></archdesc></ead>");
+        }
+
+        public static string Einheit(string strSignatur, string strTitel, string strDatum = "1901")
+        {
+            return "<c02 level=\"file\"><did><unitid type=\"Signatur\">" + strSignatur + "</unitid><unittitle>" + strTitel + "</unittitle><unitdate>" + strDatum + "</unitdate></did></c02>";
+        }
+
+        /// <summary>
+        /// href der daoloc unter der Einheit mit dieser Signatur, null wenn keine geschrieben ist
+        /// </summary>
+        public static string DaoLoc(string strEad, string strSignatur)
+        {
+            XmlDocument xmlDoc = new XmlDocument();
+            xmlDoc.Load(strEad);
+            XmlNamespaceManager manager = new XmlNamespaceManager(xmlDoc.NameTable);
+            manager.AddNamespace("ead", "urn:isbn:1-931666-22-9");
+            XmlNode xmlLoc = xmlDoc.SelectSingleNode("//ead:did[ead:unitid='" + strSignatur + "']/../ead:daogrp/ead:daoloc[@role='mets']/@href", manager);
+            return xmlLoc == null ? null : xmlLoc.Value;
+        }
+
         public void Dispose()
         {
             Directory.Delete(strPfad, true);

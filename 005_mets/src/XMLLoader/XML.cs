@@ -1196,7 +1196,7 @@ namespace METS
                         strPathUni = clsFileValue.InternetDir;
                         if (!clsFileValue.Batch)
                         {
-                            if (clsFileValue.SignaturOther != null)
+                            if (!string.IsNullOrEmpty(clsFileValue.SignaturOther))
                             {
                                 strPathUni = strPathUni.Replace(clsFileValue.SignaturOther.Trim() + "/", "");
                             }

@@ -54,7 +54,7 @@ namespace METS
             XNamespace ns;
             if (xDoc.Root.GetDefaultNamespace().ToString() == string.Empty && xDoc.Root.ToString().Contains("ead:"))
             {
-                ns = xDoc.Root.GetNamespaceOfPrefix("ead");
+                ns = xDoc.Root.GetNamespaceOfPrefix("ead") ?? xDoc.Root.GetDefaultNamespace();
             }
             else
             {
