@@ -1,11 +1,16 @@
+using System.Collections.Generic;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading.Tasks;
 using System.Xml;
 using Xunit;
 
 namespace METS.Tests
 {
     /// <summary>
-    /// Job 2 (EAD), Job 4 (Batch) und die Regeln der Signatursuche im Findbuch
+    /// Jobs 2-4 und 6-8 (Findbuch als EAD oder SAFT, Batch, Mapping, URL, Faust-Export), Job 10 (Signaturen) und die Regeln der Signatursuche
     /// </summary>
     public class FindbuchTests
     {
@@ -78,6 +83,118 @@ namespace METS.Tests
                 Assert.Equal("Kennung", xmlDoc.SelectSingleNode("//mods:identifier[@type='signature']", manager).InnerText);
                 Assert.Equal("http://digital.example.org/Unbekannt/findbuch.xml", xmlDoc.SelectSingleNode("//mets:mdRef/@xlink:href", manager).Value);
                 Assert.Equal(strVorher, File.ReadAllText(strEad));
+            }
+        }
+
+        [Fact]
+        public void Saft_LiestMetadatenUndSchreibtAltuebformZurueck()
+        {
+            using (Arbeitsordner ordner = new Arbeitsordner())
+            {
+                string strSaft = ordner.Datei("saft.xml", "<SAFT><Verzeichnung><Sachakte><Titel>Bauakte Schule</Titel><Signatur>Akte2</Signatur><Laufzeit><LZ_Text>1950-1960</LZ_Text></Laufzeit></Sachakte>"
+                    + "<Urkunde><Titel>Urkunde</Titel><Signatur>U1</Signatur></Urkunde></Verzeichnung></SAFT>");
+                string strAkte = ordner.Ordner("Akte2", "0001.jpg");
+
+                Assert.Equal(ErrorTypeValue.SAFT_Written, Arbeitsordner.Starte(ordner.Einstellungen(strAkte, strSaft, ExportFileType.Saft)));
+                XmlNamespaceManager manager = Arbeitsordner.Mets(strAkte, out XmlDocument xmlDoc);
+                Assert.Equal("Bauakte Schule", xmlDoc.SelectSingleNode("//mods:title", manager).InnerText);
+                Assert.Equal("1950-1960", xmlDoc.SelectSingleNode("//mods:originInfo/dateCreated", manager).InnerText);
+                XmlDocument xmlSaft = new XmlDocument();
+                xmlSaft.Load(strSaft);
+                Assert.Equal("http://digital.example.org/Akte2/mets.xml", xmlSaft.SelectSingleNode("//Sachakte[Signatur='Akte2']/altübform[@Art='mets']").InnerText);
+                Assert.Null(xmlSaft.SelectSingleNode("//Urkunde/altübform"));
+
+                string strVorher = File.ReadAllText(strSaft);
+                Assert.Equal(ErrorTypeValue.SAFT_Error, Arbeitsordner.Starte(ordner.Einstellungen(ordner.Ordner("Akte99", "0001.jpg"), strSaft, ExportFileType.Saft)));
+                Assert.Equal(strVorher, File.ReadAllText(strSaft));
+            }
+        }
+
+        [Fact]
+        public void Mapping_BeschreibtOrdnerUnterZugeordneterSignatur()
+        {
+            using (Arbeitsordner ordner = new Arbeitsordner())
+            {
+                string strEad = ordner.Ead(Arbeitsordner.Einheit("Akte/8", "Akte acht"));
+                string strScan = ordner.Ordner("Scan_A", "0001.jpg");
+                FileValues clsValues = ordner.Einstellungen(strScan, strEad);
+                clsValues.MappingValues = new List<Entry> { new Entry(strScan, "Akte/8") };
+
+                Assert.Equal(ErrorTypeValue.EAD_Written, Arbeitsordner.Starte(clsValues));
+                XmlNamespaceManager manager = Arbeitsordner.Mets(strScan, out XmlDocument xmlDoc);
+                Assert.Equal("Akte acht", xmlDoc.SelectSingleNode("//mods:title", manager).InnerText);
+                Assert.Equal("http://digital.example.org/Scan_A/mets.xml", Arbeitsordner.DaoLoc(strEad, "Akte/8"));
+            }
+        }
+
+        [Fact]
+        public void Url_LiestFindbuchVomServerUndSpeichertKopieNebenDenBildordner()
+        {
+            using (Arbeitsordner ordner = new Arbeitsordner())
+            {
+                byte[] arrEad = File.ReadAllBytes(ordner.Ead(Arbeitsordner.Einheit("Akte5", "Akte fünf")));
+                TcpListener tcpFrei = new TcpListener(IPAddress.Loopback, 0);
+                tcpFrei.Start();
+                string strUrl = "http://127.0.0.1:" + ((IPEndPoint)tcpFrei.LocalEndpoint).Port + "/";
+                tcpFrei.Stop();
+                using (HttpListener httpServer = new HttpListener())
+                {
+                    httpServer.Prefixes.Add(strUrl);
+                    httpServer.Start();
+                    Task.Run(() =>
+                    {
+                        while (httpServer.IsListening)
+                        {
+                            HttpListenerContext ctx = httpServer.GetContext();
+                            ctx.Response.OutputStream.Write(arrEad, 0, arrEad.Length);
+                            ctx.Response.Close();
+                        }
+                    });
+                    string strAkte = ordner.Ordner("Web/Akte5", "0001.jpg");
+
+                    Assert.Equal(ErrorTypeValue.EAD_Written, Arbeitsordner.Starte(ordner.Einstellungen(strAkte, strUrl + "ead.xml")));
+                    XmlNamespaceManager manager = Arbeitsordner.Mets(strAkte, out XmlDocument xmlDoc);
+                    Assert.Equal("Akte fünf", xmlDoc.SelectSingleNode("//mods:title", manager).InnerText);
+                    Assert.Equal(strUrl + "ead.xml", xmlDoc.SelectSingleNode("//mets:mdRef/@xlink:href", manager).Value);
+                    Assert.Equal("http://digital.example.org/Akte5/mets.xml", Arbeitsordner.DaoLoc(Path.Combine(ordner.Pfad, "Web", "ead.xml"), "Akte5"));
+                }
+            }
+        }
+
+        [Fact]
+        public void FaustExport_WirdVorDemZurueckschreibenInArchiveNrwFormGebracht()
+        {
+            using (Arbeitsordner ordner = new Arbeitsordner())
+            {
+                string strEad = ordner.Datei("faust.xml", "<ead><eadheader><filedesc><titlestmt></titlestmt></filedesc></eadheader><archdesc level=\"fonds\">"
+                    + "<did><unittitle>Faust-Bestand</unittitle></did><dsc><c><did><unitid>Akte9</unitid><unittitle>Akte neun</unittitle></did></c></dsc></archdesc></ead>");
+                string strAkte = ordner.Ordner("Akte9", "0001.jpg");
+
+                Assert.Equal(ErrorTypeValue.EAD_Written, Arbeitsordner.Starte(ordner.Einstellungen(strAkte, strEad)));
+                XmlDocument xmlEad = new XmlDocument();
+                xmlEad.Load(strEad);
+                Assert.Equal("Faust-Bestand", xmlEad.SelectSingleNode("/ead/eadheader/filedesc/titlestmt/titleproper").InnerText);
+                XmlNode xmlC02 = xmlEad.SelectSingleNode("/ead/archdesc/dsc/c01[@level='collection']/c02[@level='file'][did/unitid='Akte9']");
+                Assert.NotNull(xmlC02);
+                Assert.Equal("http://digital.example.org/Akte9/mets.xml", xmlC02.SelectSingleNode("*[local-name()='daogrp']/*[local-name()='daoloc']/@href").Value);
+            }
+        }
+
+        [Fact]
+        public void Signaturen_UndSignaturtypenEinesFindbuchs()
+        {
+            using (Arbeitsordner ordner = new Arbeitsordner())
+            {
+                string strEad = ordner.Ead("<c02 level=\"file\"><did><unitid type=\"Signatur\">A1</unitid><unitid type=\"Bestellnummer\">B1</unitid></did></c02>"
+                    + "<c02 level=\"file\"><did><unitid>C1</unitid></did></c02>");
+                FileValues clsValues = ordner.Einstellungen(ordner.Pfad, strEad);
+
+                Assert.Equal(new[] { "A1", "C1" }, new XML().ReadSignatures(clsValues));
+                Assert.Equal(new[] { "Signatur", "Bestellnummer" }, new XML().ReadAllSignatureTypes(clsValues));
+
+                clsValues.EAD = ordner.Datei("saft.xml", "<SAFT><Sachakte><Signatur>S1</Signatur></Sachakte><Karte><Signatur>K1</Signatur><Signatur>K2</Signatur></Karte></SAFT>");
+                clsValues.FileType = ExportFileType.Saft;
+                Assert.Equal(new[] { "S1", "K1", "K2" }, new XML().ReadSignatures(clsValues));
             }
         }
     }

@@ -9,7 +9,7 @@ using Xunit;
 namespace METS.Tests
 {
     /// <summary>
-    /// Job 1 (Start mit Konfigdatei, ohne Findbuch), Job 9 (Debug-Log), Job 11 (Bilder eines Ordners)
+    /// Job 1 (Start mit Konfigdatei, ohne Findbuch; fehlende Vorlage), Job 9 (Debug-Log), Job 11 (Bilder eines Ordners)
     /// </summary>
     public class OrdnerTests
     {
@@ -55,6 +55,19 @@ namespace METS.Tests
                 Assert.Equal("Titel aus den Einstellungen", xmlDoc.SelectSingleNode("//mods:title", manager).InnerText);
                 Assert.Equal("Kennung", xmlDoc.SelectSingleNode("//mods:identifier[@type='signature']", manager).InnerText);
                 Assert.Equal("guid-1", xmlDoc.SelectSingleNode("//mods:recordIdentifier", manager).InnerText);
+            }
+        }
+
+        [Fact]
+        public void FehlendeVorlage_RunTaskWirftAusnahme()
+        {
+            using (Arbeitsordner ordner = new Arbeitsordner())
+            {
+                FileValues clsValues = ordner.Einstellungen(ordner.Ordner("Akte1", "0001.jpg"));
+                clsValues.Vorlage = Path.Combine(ordner.Pfad, "fehlt.xml");
+
+                Assert.Throws<FileNotFoundException>(() => Arbeitsordner.Starte(clsValues));
+                Assert.False(File.Exists(Path.Combine(ordner.Pfad, "Akte1", "mets.xml")));
             }
         }
 
