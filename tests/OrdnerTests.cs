@@ -29,6 +29,7 @@ namespace METS.Tests
                 Assert.Equal(ErrorTypeValue.OK, ReturnValue.ErrorValue);
 
                 XmlNamespaceManager manager = Arbeitsordner.Mets(strAkte, out XmlDocument xmlDoc);
+                Assert.Matches(@"^\d{4}-\d{2}-\d{2}T\d{2}:\d{2}:\d{2}$", xmlDoc.SelectSingleNode("//mets:metsHdr/@CREATEDATE", manager).Value);
                 XmlNodeList xmlDefault = xmlDoc.SelectNodes("//mets:fileGrp[@USE='DEFAULT']/mets:file", manager);
                 Assert.Equal(2, xmlDefault.Count);
                 Assert.Equal("FID_0000000001_DEF", xmlDefault[0].Attributes["ID"].Value);
@@ -111,6 +112,11 @@ namespace METS.Tests
                 Assert.True(clsFile.ExistFiles(strB));
                 Assert.False(clsFile.ExistFiles(strLeer));
                 Assert.Equal(4, clsFile.CountFiles(ordner.Pfad));
+
+                // absteigend mit Unterordnern
+                string strB1 = ordner.Ordner("B/B1", "b3.jpg");
+                Assert.Equal(new object[] { strLeer, strB1, strB1 + "/b3.jpg", strB, strB + "/b1.jpg", strB + "/notiz.txt", strA, strA + "/a1.jpg", strA + "/a2.jpg", ordner.Pfad + "/r.jpg" },
+                             clsFile.ReadFiles(ordner.Pfad, SearchOption.AllDirectories, true));
             }
         }
     }

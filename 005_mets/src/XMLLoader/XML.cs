@@ -1029,7 +1029,7 @@ namespace METS
 
                 XmlNode xmlMetsHdr = xmlDoc.SelectSingleNode("mets:mets/mets:metsHdr", manager);
                 XmlElement xmlMetsElement = (XmlElement)xmlMetsHdr;
-                xmlMetsElement.SetAttribute("CREATEDATE", DateTime.Now.ToString());
+                xmlMetsElement.SetAttribute("CREATEDATE", DateTime.Now.ToString("s"));
 
                 //
                 // Agent
@@ -1099,7 +1099,7 @@ namespace METS
                     xmlNOwnerSite.InnerText = clsFileValue.OwnerSite.Trim();
                 }
 
-                XmlNode xmlNTimeCre = root.SelectSingleNode("mets:dmdSec/mets:mdWrap[@MDTYPE='MODS']/mets:xmlData/mods:mods/mods:originInfo/dateCreated", manager);
+                XmlNode xmlNTimeCre = root.SelectSingleNode("mets:dmdSec/mets:mdWrap[@MDTYPE='MODS']/mets:xmlData/mods:mods/mods:originInfo/mods:dateCreated", manager);
 
                 if (xmlNTimeCre != null)
                 {
@@ -1282,7 +1282,7 @@ namespace METS
                         strFID = "ID_000000" + inCounter.ToString();
                         break;
                     default:
-                        strFID = "ID_000000000" + inCounter.ToString();
+                        strFID = "ID_" + inCounter.ToString("D10");
                         break;
                 }
 
@@ -1392,7 +1392,7 @@ namespace METS
                             strNM = strNM.Replace(strImage, "");
                             strNM = strInternetDir + "/" + strNM + "/" + strImage;
                             strNM = strNM.Replace("//", "/");
-                            strNM = strNM.Replace("http:/www", "http://www");
+                            strNM = strNM.Replace(":/", "://");
                             xmlAttributeHref.Value = strNM;
                             break;
                         case Kennzeichen.Thumb:
@@ -1497,7 +1497,7 @@ namespace METS
 
                 strSigMeta = "";
                 Array.Clear(arrSig, 0, 0);
-                arrSig = strImageFolder.Split(new char[] { Path.DirectorySeparatorChar });
+                arrSig = ClearEmptyElements(strImageFolder.Split(new char[] { Path.DirectorySeparatorChar }));
                 strSigMeta = arrSig[arrSig.Count() - 1];
 
                 string strMetaMapDir = "";
@@ -1895,7 +1895,7 @@ namespace METS
                                 {
                                     Title = el.Element("Titel") != null ? el.Element("Titel").Value : "",
                                     Signature = el.Elements("Signatur") != null ? el.Elements("Signatur").Select(x => x.Value).ToList() : Signatures,
-                                    CreationTime = el.Element("Laufzeit") != null ? el.Element("Laufzeit").Element("LZ_Text").Value : "",
+                                    CreationTime = el.Element("Laufzeit") != null && el.Element("Laufzeit").Element("LZ_Text") != null ? el.Element("Laufzeit").Element("LZ_Text").Value : "",
                                     Guid = ""
                                 };
 
@@ -1978,7 +1978,7 @@ namespace METS
                                Title = el.Element(ns + "unittitle") != null ? el.Element(ns + "unittitle").Value : "",
                                Signature = el.Elements(ns + "unitid") != null ? el.Elements(ns + "unitid").Select(x => x.Value).ToList() : Signatures,
                                CreationTime = el.Element(ns + "unitdate") != null ? el.Element(ns + "unitdate").Value : "",
-                               RecordIdentifier = el.Parent.Element(ns + "c") != null ? el.Parent.Attribute("id").Value.ToString() : "",
+                               RecordIdentifier = el.Parent.Attribute("id") != null ? el.Parent.Attribute("id").Value.ToString() : "",
                                RelatedDoc = el.Parent.Element(ns + "unittitle") != null ? el.Parent.Element(ns + "unittitle").Value : ""
 
                            };
@@ -2160,7 +2160,7 @@ namespace METS
                                     {
                                         #region Besonderheit Archive.NRW daogrp
 
-                                        XElement xDaoGrp = xEl.Parent.Element("daogrp");
+                                        XElement xDaoGrp = xEl.Parent.Element(ns + "daogrp");
                                         XmlNode xmlDaoGrp;
                                         XmlNode xmlDaoLocNode;
                                         if (xDaoGrp == null)
@@ -2179,13 +2179,13 @@ namespace METS
                                         {
                                             #region daogrp exakt gefunden, nur einziger Eintrag
                                             xmlDaoGrp = xElementToxNode(xDaoGrp);
-                                            xmlDaoLocNode = xmlDaoGrp.SelectSingleNode("daoloc");
+                                            xmlDaoLocNode = xmlDaoGrp["daoloc", ns.NamespaceName];
                                             #endregion
                                             if (xmlDaoLocNode == null)
                                             {
                                                 #region daogrp gefunden keine daoloc-Referenzen
-                                                xmlDaoLocNode = xmlFileExt.CreateElement("ead:daoloc", ns.NamespaceName.ToString());
-                                                xmlDaoLocNode = AddAttributesDaoLoc(xmlDaoLocNode, clsFile, strSig);
+                                                xmlDaoLocNode = xmlDaoGrp.OwnerDocument.CreateElement("ead:daoloc", ns.NamespaceName.ToString());
+                                                xmlDaoLocNode = AddAttributesDaoLoc(xmlDaoLocNode, clsFile, strDir);
                                                 xmlDaoGrp.AppendChild(xmlDaoLocNode);
                                                 #endregion
                                             }
@@ -2217,7 +2217,7 @@ namespace METS
                                                     {
                                                         lstElement.SetAttributeValue("href", KonvTool.ReplaceLinkValue(clsFile.InternetDir + strDir + "/mets.xml"));
                                                     }
-                                                    xEl.Parent.Descendants("daogrp").Remove();
+                                                    xEl.Parent.Elements(ns + "daogrp").Remove();
                                                     XmlElement xmlDaoLoc = xmlFileExt.CreateElement("ead:daogrp", ns.NamespaceName.ToString());
 
                                                     XElement xLoc = XElement.Parse(xmlDaoLoc.OuterXml);
@@ -2234,7 +2234,7 @@ namespace METS
                                                     }
                                                     else
                                                     {
-                                                        XElement xNew = new XElement("C01");
+                                                        XElement xNew = new XElement(ns + "c02");
                                                         XAttribute xC01 = new XAttribute("level", "file");
                                                         xNew.Add(xC01);
                                                         xNew.Add(xEl);
@@ -2255,6 +2255,7 @@ namespace METS
                                         {
 
                                             XElement xDaoGrpNew = XElement.Parse(xmlDaoGrp.OuterXml);
+                                            xEl.Parent.Elements(ns + "daogrp").Remove();
                                             XElement xmlItem = xEl.Parent;
                                             if (xmlItem.Attribute("level") != null && xmlItem.Attribute("level").Value == "file")
                                             {
@@ -2262,7 +2263,7 @@ namespace METS
                                             }
                                             else
                                             {
-                                                XElement xNew = new XElement("c02");
+                                                XElement xNew = new XElement(ns + "c02");
                                                 XAttribute xC01 = new XAttribute("level", "file");
                                                 xNew.Add(xC01);
                                                 xNew.Add(xEl);
@@ -2280,7 +2281,7 @@ namespace METS
                                         blReturn = true;
 
                                         string strPath = clsFile.ImageFolder.Replace(clsFile.SignaturOther, "");
-                                        string[] arrEAD = clsFile.EAD.Split(Path.DirectorySeparatorChar);
+                                        string[] arrEAD = clsFile.EAD.Split(Path.DirectorySeparatorChar, '/');
                                         string strEAD = arrEAD[arrEAD.Count() - 1];
                                         string strPathUni = strPath + strEAD;
 
@@ -2335,14 +2336,14 @@ namespace METS
         private XmlNode AddAttributesDaoLoc(XmlNode xmlDaoLoc, FileValues clsFile, string strSig)
         {
 
-            XmlAttribute xmlAtRole = xmlFileExt.CreateAttribute("role");
+            XmlAttribute xmlAtRole = xmlDaoLoc.OwnerDocument.CreateAttribute("role");
             xmlAtRole.Value = "mets";
 
             string strRef = string.Empty;
-            XmlAttribute xmlAtLinktype = xmlFileExt.CreateAttribute("linktype");
+            XmlAttribute xmlAtLinktype = xmlDaoLoc.OwnerDocument.CreateAttribute("linktype");
             xmlAtLinktype.Value = "locator";
 
-            XmlAttribute xmlAtRef = xmlFileExt.CreateAttribute("href");
+            XmlAttribute xmlAtRef = xmlDaoLoc.OwnerDocument.CreateAttribute("href");
 
 
 

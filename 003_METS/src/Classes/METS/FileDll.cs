@@ -144,7 +144,7 @@ namespace METS
 
             if (blDescending == true)
             {
-                var blDirs = from dirs in Directory.GetDirectories(DirName)
+                var blDirs = from dirs in Directory.GetDirectories(DirName, "*", srOption)
                               orderby dirs descending
                               select dirs;
 
@@ -266,6 +266,7 @@ namespace METS
             }
             catch (Exception) 
             {
+                throw;
             }
             return subdirectoryEntries;
         }

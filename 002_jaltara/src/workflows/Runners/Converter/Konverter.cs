@@ -145,40 +145,40 @@ namespace METS
                                       where el.Name == ns + "archdesc"
                                       select new
                                       {
-                                          Title = el.Element("did").Element("unittitle") != null ? 
-                                             el.Element("did").Element("unittitle").Value : ""
+                                          Title = el.Element(ns + "did").Element(ns + "unittitle") != null ? 
+                                             el.Element(ns + "did").Element(ns + "unittitle").Value : ""
                                       };
                 if (leList.Count() > 0)
                 {
                     foreach (var item in leList)
                     {
-                        AddElementToDocument("titleproper", item.Title, xDocToCheck, new List<Entry>(), xDocToCheck.Descendants("titlestmt").First());
+                        AddElementToDocument((ns + "titleproper").ToString(), item.Title, xDocToCheck, new List<Entry>(), xDocToCheck.Descendants(ns + "titlestmt").First());
                         break;
                     }
 
                 }
                 else
                 { 
-                    AddElementToDocument("titleproper", "Dummytitle", xDocToCheck, new List<Entry>(), xDocToCheck.Descendants("titlestmt").First());
+                    AddElementToDocument((ns + "titleproper").ToString(), "Dummytitle", xDocToCheck, new List<Entry>(), xDocToCheck.Descendants(ns + "titlestmt").First());
                 }
                 xDocCorrected = xDocToCheck;
             }
             if (!lst.ContainsKey("c01"))
             {
                 blCorrect = false;
-                XElement xElemCollection = new XElement("c01");
+                XElement xElemCollection = new XElement(ns + "c01");
                 XAttribute xattrLvl = new XAttribute("level", "collection");
                 xElemCollection.Add(xattrLvl);
                 xConvert = XDocumentToXElement(xDocToCheck);
-                List<XElement> leList = xConvert.Descendants("did").ToList();
-                XElement xDidlist = new XElement("did");
+                List<XElement> leList = xConvert.Descendants(ns + "did").ToList();
+                XElement xDidlist = new XElement(ns + "did");
                 foreach (XElement elle in leList)
                 {
-                    if (elle.Element("unitid") != null)
+                    if (elle.Element(ns + "unitid") != null)
                     {
                         if (!lst.ContainsKey("c02"))
                         {
-                            XElement xElemC02 = new XElement("c02");
+                            XElement xElemC02 = new XElement(ns + "c02");
                             XAttribute xattrC02 = new XAttribute("level", "file");
                             xElemC02.Add(xattrC02);
                             xElemC02.Add(elle);
@@ -193,7 +193,7 @@ namespace METS
                     }
                     else
                     {
-                        if (elle.Element("unittitle") != null)
+                        if (elle.Element(ns + "unittitle") != null)
                         {
                             xDidlist = elle;
                         }
@@ -203,7 +203,12 @@ namespace METS
                 {
                     xElemCollection.AddFirst(xDidlist);
                 }
-                XElement xArchDesc = xConvert.Element("archdesc").Element("dsc");
+                XElement xArchDesc = xConvert.Element(ns + "archdesc").Element(ns + "dsc");
+                if (xArchDesc == null)
+                {
+                    xArchDesc = new XElement(ns + "dsc");
+                    xConvert.Element(ns + "archdesc").Add(xArchDesc);
+                }
                 xArchDesc.Add(xElemCollection);
                 xDocCorrected = XDocument.Parse(xConvert.ToString());
             }
@@ -244,7 +249,7 @@ namespace METS
         public string ReplaceLinkValue(string sString)
         {
             string outputString;
-            string[] searchString = { "ä", "ö", "ü", "ß", "Ä", "Ö", "Ü", " " };
+            string[] searchString = { "ä", "ö", "ü", "ß", "Ä", "Ö", "Ü", "ÿ", " " };
             Dictionary<string, string> objDict = new Dictionary<string, string>();
             try
             {
