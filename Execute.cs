@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 
@@ -13,12 +12,9 @@ namespace METS
         public void RunTask()
         {
             FileValues Files = new FileValues();
-            List<object> Begleit = null;
 
             try
             {
-                Begleit = new List<object>();
-
                 XMLFile = new XML();
 
                 //Daten von der Passing-Klasse holen.
@@ -39,14 +35,9 @@ namespace METS
 
                 if (vorlagensuche == false)
                 {
-                    ErrorTypeValue errorvorlagensuche = ErrorTypeValue.Vorlage;
-                    ReturnValue.ErrorValue = errorvorlagensuche;
+                    ReturnValue.ErrorValue = ErrorTypeValue.Vorlage;
                     File.WriteLogFile("Error_Vorlage", "Vorlage konnte nicht geladen werden");
                     return;
-                }
-                else
-                {
-                    ErrorTypeValue errorvorlagensuche = ErrorTypeValue.OK;
                 }
                 File.WriteLogFile("Load_Vorlage", "Vorlage erfolgreich geladen ");
                 File.WriteLogFile("Load_Images", "Alle Dateien auslesen " );

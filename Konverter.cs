@@ -18,8 +18,7 @@ namespace METS
 
         public XElement XDocumentToXElement(XDocument xDoc)
         {
-            var ele = XElement.Parse(xDoc.ToString());
-            return ele;
+            return XElement.Parse(xDoc.ToString());
         }
         public XDocument ToXDocument(XmlDocument xmlDocument)
         {
@@ -96,7 +95,6 @@ namespace METS
         }
         public bool CheckIfEADCorrect(XDocument xDocToCheck, XmlDocument xDoc)
         {
-            XDocument xDocTest = xDocToCheck;
             Dictionary<string, string> lst = new Dictionary<string, string>();
 
             bool blCorrect = true;
@@ -288,7 +286,6 @@ namespace METS
 
         public XDocument AddElementToDocument(string strName, string strValue, XDocument xDocToModify, List<Entry> lsAttribute, XElement xElemParent)
         {
-            XDocument xDocReturn = new XDocument();
             XElement xElement = new XElement(strName, strValue);
             if (lsAttribute.Count > 0)
             {
@@ -296,14 +293,13 @@ namespace METS
             }
             if (xElemParent == null)
             {
-                xDocToModify.Add((object)xElement);
+                xDocToModify.Add(xElement);
             }
             else
             {
-                xElemParent.Add((object)xElement);
+                xElemParent.Add(xElement);
             }
-            xDocReturn = xDocToModify;
-            return xDocReturn;
+            return xDocToModify;
         }
 
         public bool IsInt(string s)
@@ -316,18 +312,17 @@ namespace METS
         {
             foreach (Entry entry in lsAttribute)
             {
-                if (xElemToModify.Attribute(((object)entry.Key).ToString()) == null)
+                if (xElemToModify.Attribute(entry.Key.ToString()) == null)
                 {
-                    XAttribute xAttribute = new XAttribute(((object)entry.Key).ToString(), ((object)entry.Value).ToString());
-                    xElemToModify.Add((object)xAttribute);
+                    XAttribute xAttribute = new XAttribute(entry.Key.ToString(), entry.Value.ToString());
+                    xElemToModify.Add(xAttribute);
                 }
                 else
                 {
-                    xElemToModify.SetAttributeValue(((object)entry.Key).ToString(), ((object)entry.Value).ToString());
+                    xElemToModify.SetAttributeValue(entry.Key.ToString(), entry.Value.ToString());
                 }
             }
-            XElement xElement = xElemToModify;
-            return xElement;
+            return xElemToModify;
         }
     }
 }

@@ -829,7 +829,7 @@ namespace METS
                             string strKey = "";
                             string strSec = "";
 
-                            foreach (Object str in (List<Object>)clsFileValues.Images)
+                            foreach (Object str in clsFileValues.Images)
                             {
                                 if (str.ToString().Contains('%'))
                                 {
@@ -2320,11 +2320,9 @@ namespace METS
 
         private XmlNode xElementToxNode(XElement xelem)
         {
-            XmlNode xmlnElem;
             XmlDocument xDoc = new XmlDocument();
             xDoc.LoadXml(xelem.ToString());
-            xmlnElem = xDoc.FirstChild;
-            return xmlnElem;
+            return xDoc.FirstChild;
         }
 
         private XElement xmlNodeToXElement(XmlNode xNode)
@@ -2676,9 +2674,9 @@ namespace METS
                 
                 foreach (Entry entr in clsFileValues.MappingValues)
                 {
-                    if (((Object)entr.Key).ToString().Trim() == strFileDir)
+                    if (entr.Key.ToString().Trim() == strFileDir)
                     {
-                        strReturn = ((Object)entr.Value).ToString();
+                        strReturn = entr.Value.ToString();
                         break;
                     }
                 }
@@ -2784,17 +2782,12 @@ namespace METS
             //
             xDoc.Declaration = new XDeclaration("1.0", "UTF-8", "yes");
 
-            XDocument xmlDocument = xDoc;
-
-
-            return xmlDocument;
+            return xDoc;
         }
 
 
-        private void SaveDocument(XDocument xmlDocNm, string strPath)
+        private void SaveDocument(XDocument xmlDoc, string strPath)
         {
-            XDocument xmlDoc = xmlDocNm;
-
             XmlWriterSettings settings = new XmlWriterSettings
             {
                 Encoding = new UpperCaseUTF8Encoding(),
