@@ -430,7 +430,7 @@ namespace METS
     /// </summary>
     public static class ReturnValue
     {
-        private static ErrorTypeValue errPtr;
+        private static ErrorTypeValue errValue;
         private static FileValues flValue;
 
         /// <summary>
@@ -438,8 +438,8 @@ namespace METS
         /// </summary>
         public static ErrorTypeValue ErrorValue
         {
-            get { return errPtr; }
-            set { errPtr = value; }
+            get { return errValue; }
+            set { errValue = value; }
         }
 
         /// <summary>

@@ -6,12 +6,12 @@ namespace METS
 {
     public class Execute
     {
-        private FileDll File = new FileDll();
+        private FileDll FileClass = new FileDll();
         private XML XMLFile = new XML();
         private StreamWriter swWriter;
         public void RunTask()
         {
-            FileValues Files = new FileValues();
+            FileValues clsFileValues = new FileValues();
 
             try
             {
@@ -19,46 +19,46 @@ namespace METS
 
                 //Daten von der Passing-Klasse holen.
 
-                Files = ReturnValue.PassingValues;
+                clsFileValues = ReturnValue.PassingValues;
 
-                if (Files.Debug == true)
+                if (clsFileValues.Debug == true)
                 {
-                    swWriter = File.OpenWriter(Files);
+                    swWriter = FileClass.OpenWriter(clsFileValues);
                 }
 
                 XMLFile.Writer = swWriter;
 
                 bool vorlagensuche = true;
 
-                File.WriteLogFile("Load_Vorlage", "Vorlage wird geladen");
-                vorlagensuche = XMLFile.LoadXML(Files.Vorlage);
+                FileClass.WriteLogFile("Load_Vorlage", "Vorlage wird geladen");
+                vorlagensuche = XMLFile.LoadXML(clsFileValues.Vorlage);
 
                 if (vorlagensuche == false)
                 {
                     ReturnValue.ErrorValue = ErrorTypeValue.Vorlage;
-                    File.WriteLogFile("Error_Vorlage", "Vorlage konnte nicht geladen werden");
+                    FileClass.WriteLogFile("Error_Vorlage", "Vorlage konnte nicht geladen werden");
                     return;
                 }
-                File.WriteLogFile("Load_Vorlage", "Vorlage erfolgreich geladen ");
-                File.WriteLogFile("Load_Images", "Alle Dateien auslesen " );
-                if (Files.Images.Count == 0)
+                FileClass.WriteLogFile("Load_Vorlage", "Vorlage erfolgreich geladen ");
+                FileClass.WriteLogFile("Load_Images", "Alle Dateien auslesen " );
+                if (clsFileValues.Images.Count == 0)
                 {
 
-                    if (Files.DeepSearch == false)
+                    if (clsFileValues.DeepSearch == false)
                     {
-                    Files.Images = File.ReadFiles(Files.ImageFolder, SearchOption.TopDirectoryOnly, Files.InvertFolder);
+                    clsFileValues.Images = FileClass.ReadFiles(clsFileValues.ImageFolder, SearchOption.TopDirectoryOnly, clsFileValues.InvertFolder);
                     }
                     else
                     {
-                    Files.Images = File.ReadFiles(Files.ImageFolder, SearchOption.AllDirectories, Files.InvertFolder);
+                    clsFileValues.Images = FileClass.ReadFiles(clsFileValues.ImageFolder, SearchOption.AllDirectories, clsFileValues.InvertFolder);
                     }
                 }
-                File.WriteLogFile("Load_Images", "Folgende Images wurden ermitteln:\r\n" + Files.Images.ToString());
-                File.WriteLogFile("Load_Images", "Alle Dateien auslesen erfolgreich");
-                File.WriteLogFile("Edit_XML", "XML Bearbeiten Start " );
-                ErrorTypeValue errormappingverarbeit = XMLFile.EditXML(Files);
-                File.WriteLogFile("Edit_XML", "XML Bearbeiten Stop " + errormappingverarbeit);
-                ReturnValue.ErrorValue = errormappingverarbeit;
+                FileClass.WriteLogFile("Load_Images", "Folgende Images wurden ermitteln:\r\n" + clsFileValues.Images.ToString());
+                FileClass.WriteLogFile("Load_Images", "Alle Dateien auslesen erfolgreich");
+                FileClass.WriteLogFile("Edit_XML", "XML Bearbeiten Start " );
+                ErrorTypeValue errEditXML = XMLFile.EditXML(clsFileValues);
+                FileClass.WriteLogFile("Edit_XML", "XML Bearbeiten Stop " + errEditXML);
+                ReturnValue.ErrorValue = errEditXML;
 
                 return;
             }
@@ -68,10 +68,10 @@ namespace METS
             }
             finally
             {
-                if (Files.Debug == true)
+                if (clsFileValues.Debug == true)
                 {
-                    File.WriteLogFile("Close_Writer", "Writer schließen " + System.DateTime.Now.ToLongTimeString());
-                    File.CloseWriter();
+                    FileClass.WriteLogFile("Close_Writer", "Writer schließen " + System.DateTime.Now.ToLongTimeString());
+                    FileClass.CloseWriter();
                 }
             }
         }

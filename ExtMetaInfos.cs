@@ -29,7 +29,7 @@ namespace METS
         /// </summary>
         private string strRecordIdentifier;
         private string strGUID = "";
-        private ErrorTypeValue errPtr = ErrorTypeValue.EAD;
+        private ErrorTypeValue errValue = ErrorTypeValue.EAD;
 
 
         /// <summary>
@@ -43,11 +43,11 @@ namespace METS
         {
             get
             {
-                return this.errPtr;
+                return this.errValue;
             }
             set
             {
-                this.errPtr = value;
+                this.errValue = value;
             }
         }
 

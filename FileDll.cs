@@ -144,14 +144,14 @@ namespace METS
 
             if (blDescending == true)
             {
-                var blDirs = from dirs in Directory.GetDirectories(DirName, "*", srOption)
+                var lnqDirs = from dirs in Directory.GetDirectories(DirName, "*", srOption)
                               orderby dirs descending
                               select dirs;
 
                 directories = new String[] { "" };
                 Array.Clear(directories, 0, directories.Count());
 
-                foreach (var vDirs in blDirs)
+                foreach (var vDirs in lnqDirs)
                 {
                     directories[directories.Length - 1] = vDirs.ToString();
                     Array.Resize<String>(ref directories, directories.Length + 1);

@@ -170,30 +170,30 @@ namespace METS
                 xConvert = XDocumentToXElement(xDocToCheck);
                 List<XElement> leList = xConvert.Descendants(ns + "did").ToList();
                 XElement xDidlist = new XElement(ns + "did");
-                foreach (XElement elle in leList)
+                foreach (XElement xDid in leList)
                 {
-                    if (elle.Element(ns + "unitid") != null)
+                    if (xDid.Element(ns + "unitid") != null)
                     {
                         if (!lst.ContainsKey("c02"))
                         {
                             XElement xElemC02 = new XElement(ns + "c02");
                             XAttribute xattrC02 = new XAttribute("level", "file");
                             xElemC02.Add(xattrC02);
-                            xElemC02.Add(elle);
+                            xElemC02.Add(xDid);
                             xElemCollection.Add(xElemC02);
-                            elle.Remove();
+                            xDid.Remove();
                         }
                         else
                         {
-                            xElemCollection.Add(elle);
-                            elle.Remove();
+                            xElemCollection.Add(xDid);
+                            xDid.Remove();
                         }
                     }
                     else
                     {
-                        if (elle.Element(ns + "unittitle") != null)
+                        if (xDid.Element(ns + "unittitle") != null)
                         {
-                            xDidlist = elle;
+                            xDidlist = xDid;
                         }
                     }
                 }
@@ -201,13 +201,13 @@ namespace METS
                 {
                     xElemCollection.AddFirst(xDidlist);
                 }
-                XElement xArchDesc = xConvert.Element(ns + "archdesc").Element(ns + "dsc");
-                if (xArchDesc == null)
+                XElement xDsc = xConvert.Element(ns + "archdesc").Element(ns + "dsc");
+                if (xDsc == null)
                 {
-                    xArchDesc = new XElement(ns + "dsc");
-                    xConvert.Element(ns + "archdesc").Add(xArchDesc);
+                    xDsc = new XElement(ns + "dsc");
+                    xConvert.Element(ns + "archdesc").Add(xDsc);
                 }
-                xArchDesc.Add(xElemCollection);
+                xDsc.Add(xElemCollection);
                 xDocCorrected = XDocument.Parse(xConvert.ToString());
             }
             return blCorrect;

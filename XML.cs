@@ -44,7 +44,7 @@ namespace METS
         Dictionary<string, string> dictFileIDs;
 
         XmlDocument xmlFileExt;
-        ErrorTypeValue blError;
+        ErrorTypeValue errValue;
 
         StreamWriter swWriter;
 
@@ -91,8 +91,8 @@ namespace METS
         /// </summary>
         public ErrorTypeValue SetError
         {
-            get { return blError; }
-            set { blError = value; }
+            get { return errValue; }
+            set { errValue = value; }
         }
 
 
@@ -142,7 +142,7 @@ namespace METS
             string strType = "";
 
             inCounter = 0;
-            blError = ErrorTypeValue.Edit;
+            errValue = ErrorTypeValue.Edit;
             dictFileIDs = new Dictionary<string, string>();
             string strCurrentFile = "";
             bool blSetSec = false;
@@ -427,10 +427,10 @@ namespace METS
                                 if (inType > 1 && inType != 99)
                                 {
 
-                                    XmlNode xNODE = xmlLogic.LastChild;
-                                    if (xNODE != null)
+                                    XmlNode xmlLastNode = xmlLogic.LastChild;
+                                    if (xmlLastNode != null)
                                     {
-                                        xNODE.AppendChild(SecDiv);
+                                        xmlLastNode.AppendChild(SecDiv);
 
                                     }
 
@@ -756,18 +756,18 @@ namespace METS
                         }
                         #endregion
 
-                        if (blError == ErrorTypeValue.Edit)
+                        if (errValue == ErrorTypeValue.Edit)
                         {
-                            blError = ErrorTypeValue.OK;
+                            errValue = ErrorTypeValue.OK;
 
                         }
-                        FileClass.WriteLogFile("Edit_XML", "Errormeldung: " + blError);
+                        FileClass.WriteLogFile("Edit_XML", "Errormeldung: " + errValue);
 
                     }
 
                 }
 
-                FileClass.WriteLogFile("Edit_XML", "Errormeldung: " + blError);
+                FileClass.WriteLogFile("Edit_XML", "Errormeldung: " + errValue);
 
 
                 #endregion
@@ -916,7 +916,7 @@ namespace METS
 
 
 
-            return blError;
+            return errValue;
         }
 
 
@@ -1864,17 +1864,17 @@ namespace METS
         /// <summary>
         /// Auswertungsroutine für SAFT II
         /// </summary>
-        /// <param name="xTest"></param>
+        /// <param name="xDocExt"></param>
         /// <param name="clsFile"></param>
         /// <returns></returns>
-        private Dictionary<string, ExtMetaInfos> LinQSAFT(XDocument xTest, FileValues clsFile)
+        private Dictionary<string, ExtMetaInfos> LinQSAFT(XDocument xDocExt, FileValues clsFile)
         {
             Konverter clsKonv = new Konverter();
 
             ExtMetaInfos clsExt = new ExtMetaInfos();
             Dictionary<string, ExtMetaInfos> dictSAFT = new Dictionary<string, ExtMetaInfos>();
 
-            XElement lnqRoot = clsKonv.XDocumentToXElement(xTest);
+            XElement lnqRoot = clsKonv.XDocumentToXElement(xDocExt);
 
 
             //
@@ -1950,10 +1950,10 @@ namespace METS
         /// <summary>
         /// Auswertungsroutine für EAD 2002
         /// </summary>
-        /// <param name="xTest"></param>
+        /// <param name="xDocExt"></param>
         /// <param name="clsFile"></param>
         /// <returns></returns>
-        private Dictionary<string, ExtMetaInfos> LinQEAD(XDocument xTest, FileValues clsFile, XmlDocument xDoc)
+        private Dictionary<string, ExtMetaInfos> LinQEAD(XDocument xDocExt, FileValues clsFile, XmlDocument xDoc)
         {
             Konverter clsKonv = new Konverter();
 
@@ -1961,14 +1961,14 @@ namespace METS
             ExtMetaInfos clsExt = new ExtMetaInfos();
             Dictionary<string, ExtMetaInfos> dictEAD = new Dictionary<string, ExtMetaInfos>();
 
-            XElement lnqRoot = clsKonv.XDocumentToXElement(xTest);
+            XElement lnqRoot = clsKonv.XDocumentToXElement(xDocExt);
 
             //
             // Klassifizieren
             //
             List<string> Signatures = new List<string>();
 
-            XNamespace ns = clsKonv.GetNameSpaces(xTest, xDoc);
+            XNamespace ns = clsKonv.GetNameSpaces(xDocExt, xDoc);
 
             var DidDescendants = lnqRoot.DescendantsAndSelf().Where(el => el.Name == ns + "did");
             var DidArray = from el in DidDescendants
@@ -2091,9 +2091,9 @@ namespace METS
 
                     }
                 }
-                catch (Exception sex)
+                catch (Exception ex)
                 {
-                    throw sex;
+                    throw ex;
                 }
             }
             FileClass.WriteLogFile("Write_Back", "Verarbeitung beenden");
@@ -2204,41 +2204,41 @@ namespace METS
                                                 }
                                                 else
                                                 {
-                                                    XElement lstElement = xmlNodeToXElement(xmlDaoLocNode.Clone());
+                                                    XElement xDaoLoc = xmlNodeToXElement(xmlDaoLocNode.Clone());
 
-                                                    lstElement.SetAttributeValue("role", "mets");
-                                                    lstElement.SetAttributeValue("linktype", "locator");
+                                                    xDaoLoc.SetAttributeValue("role", "mets");
+                                                    xDaoLoc.SetAttributeValue("linktype", "locator");
 
                                                     if (!clsFile.Batch)
                                                     {
-                                                        lstElement.SetAttributeValue("href", KonvTool.ReplaceLinkValue(clsFile.InternetDir + "mets.xml"));
+                                                        xDaoLoc.SetAttributeValue("href", KonvTool.ReplaceLinkValue(clsFile.InternetDir + "mets.xml"));
                                                     }
                                                     else
                                                     {
-                                                        lstElement.SetAttributeValue("href", KonvTool.ReplaceLinkValue(clsFile.InternetDir + strDir + "/mets.xml"));
+                                                        xDaoLoc.SetAttributeValue("href", KonvTool.ReplaceLinkValue(clsFile.InternetDir + strDir + "/mets.xml"));
                                                     }
                                                     xEl.Parent.Elements(ns + "daogrp").Remove();
-                                                    XmlElement xmlDaoLoc = xmlFileExt.CreateElement("ead:daogrp", ns.NamespaceName.ToString());
+                                                    XmlElement xmlNewDaoGrp = xmlFileExt.CreateElement("ead:daogrp", ns.NamespaceName.ToString());
 
-                                                    XElement xLoc = XElement.Parse(xmlDaoLoc.OuterXml);
+                                                    XElement xNewDaoGrp = XElement.Parse(xmlNewDaoGrp.OuterXml);
                                                     XAttribute xLink = new XAttribute("linktype", "extended");
-                                                    xLoc.Add(xLink);
+                                                    xNewDaoGrp.Add(xLink);
 
-                                                    xLoc.Add(lstElement);
+                                                    xNewDaoGrp.Add(xDaoLoc);
 
 
                                                     XElement xmlXEl = xEl.Parent;
                                                     if (xmlXEl.Attribute("level") != null && xmlXEl.Attribute("level").Value == "file")
                                                     {
-                                                        xmlXEl.Add(xLoc);
+                                                        xmlXEl.Add(xNewDaoGrp);
                                                     }
                                                     else
                                                     {
                                                         XElement xNew = new XElement(ns + "c02");
-                                                        XAttribute xC01 = new XAttribute("level", "file");
-                                                        xNew.Add(xC01);
+                                                        XAttribute xattrC02 = new XAttribute("level", "file");
+                                                        xNew.Add(xattrC02);
                                                         xNew.Add(xEl);
-                                                        xNew.Add(xLoc);
+                                                        xNew.Add(xNewDaoGrp);
                                                         xmlXEl.Add(xNew);
                                                         xEl.RemoveAll();
 
@@ -2264,8 +2264,8 @@ namespace METS
                                             else
                                             {
                                                 XElement xNew = new XElement(ns + "c02");
-                                                XAttribute xC01 = new XAttribute("level", "file");
-                                                xNew.Add(xC01);
+                                                XAttribute xattrC02 = new XAttribute("level", "file");
+                                                xNew.Add(xattrC02);
                                                 xNew.Add(xEl);
                                                 xNew.Add(xDaoGrpNew);
                                                 xmlItem.Add(xNew);
