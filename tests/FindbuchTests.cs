@@ -10,7 +10,7 @@ using Xunit;
 namespace METS.Tests
 {
     /// <summary>
-    /// Jobs 2-4 und 6-8 (Findbuch als EAD oder SAFT, Batch, Mapping, URL, Faust-Export), Job 10 (Signaturen) und die Regeln der Signatursuche
+    /// Findbuch als EAD oder SAFT, Batch, Mapping, URL, Faust-Export, Liste der Signaturen und die Regeln der Signatursuche
     /// </summary>
     public class FindbuchTests
     {

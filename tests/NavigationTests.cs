@@ -7,7 +7,7 @@ using Xunit;
 namespace METS.Tests
 {
     /// <summary>
-    /// Job 5: logische Struktur aus den Unterordnern oder aus einer Liste "Ebene%Abschnitt%Eintrag"
+    /// Logische Struktur aus den Unterordnern oder aus einer Liste "Ebene%Abschnitt%Eintrag"
     /// </summary>
     public class NavigationTests
     {

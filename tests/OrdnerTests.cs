@@ -9,7 +9,7 @@ using Xunit;
 namespace METS.Tests
 {
     /// <summary>
-    /// Job 1 (Start mit Konfigdatei, ohne Findbuch; fehlende Vorlage), Job 9 (Debug-Log), Job 11 (Bilder eines Ordners)
+    /// Start mit Konfigdatei ohne Findbuch, fehlende Vorlage, Debug-Log und die Bilder eines Ordners
     /// </summary>
     public class OrdnerTests
     {
