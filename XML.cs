@@ -2179,6 +2179,7 @@ namespace METS
                                         {
                                             #region daogrp exakt gefunden, nur einziger Eintrag
                                             xmlDaoGrp = xElementToxNode(xDaoGrp);
+                                            xEl.Parent.Elements(ns + "daogrp").Remove();
                                             xmlDaoLocNode = xmlDaoGrp["daoloc", ns.NamespaceName];
                                             #endregion
                                             if (xmlDaoLocNode == null)
@@ -2217,7 +2218,6 @@ namespace METS
                                                     {
                                                         xDaoLoc.SetAttributeValue("href", KonvTool.ReplaceLinkValue(clsFile.InternetDir + strDir + "/mets.xml"));
                                                     }
-                                                    xEl.Parent.Elements(ns + "daogrp").Remove();
                                                     XmlElement xmlNewDaoGrp = xmlFileExt.CreateElement("ead:daogrp", ns.NamespaceName.ToString());
 
                                                     XElement xNewDaoGrp = XElement.Parse(xmlNewDaoGrp.OuterXml);
@@ -2255,7 +2255,6 @@ namespace METS
                                         {
 
                                             XElement xDaoGrpNew = XElement.Parse(xmlDaoGrp.OuterXml);
-                                            xEl.Parent.Elements(ns + "daogrp").Remove();
                                             XElement xmlItem = xEl.Parent;
                                             if (xmlItem.Attribute("level") != null && xmlItem.Attribute("level").Value == "file")
                                             {
