@@ -153,7 +153,7 @@ namespace METS
 
                 foreach (var vDirs in lnqDirs)
                 {
-                    directories[directories.Length - 1] = vDirs.ToString();
+                    directories[directories.Length - 1] = vDirs;
                     Array.Resize<String>(ref directories, directories.Length + 1);
                 }
                 Array.Resize<String>(ref directories, directories.Length - 1);

@@ -296,9 +296,9 @@ namespace METS
                     {
 
                         arrImg = strImages.Split('%');
-                        inType = Convert.ToInt32(arrImg[0].ToString());
-                        strType = arrImg[1].ToString();
-                        strCurrentFile = arrImg[arrImg.Length - 1].ToString();
+                        inType = Convert.ToInt32(arrImg[0]);
+                        strType = arrImg[1];
+                        strCurrentFile = arrImg[arrImg.Length - 1];
 
                     }
                     else
@@ -343,7 +343,7 @@ namespace METS
                     #region Wenn nicht-Jpg, dann Sektionsmerker
 
                     FileClass.WriteLogFile("Edit_XML", "Prüfen Datei Exists");
-                    if (!File.Exists(strCurrentFile.ToString()))
+                    if (!File.Exists(strCurrentFile))
                     {
                         //
                         // Datei kann nicht gefunden werden
@@ -1978,7 +1978,7 @@ namespace METS
                                Title = el.Element(ns + "unittitle") != null ? el.Element(ns + "unittitle").Value : "",
                                Signature = el.Elements(ns + "unitid") != null ? el.Elements(ns + "unitid").Select(x => x.Value).ToList() : Signatures,
                                CreationTime = el.Element(ns + "unitdate") != null ? el.Element(ns + "unitdate").Value : "",
-                               RecordIdentifier = el.Parent.Attribute("id") != null ? el.Parent.Attribute("id").Value.ToString() : "",
+                               RecordIdentifier = el.Parent.Attribute("id") != null ? el.Parent.Attribute("id").Value : "",
                                RelatedDoc = el.Parent.Element(ns + "unittitle") != null ? el.Parent.Element(ns + "unittitle").Value : ""
 
                            };
@@ -2156,7 +2156,7 @@ namespace METS
                                 XAttribute xmlAtt = xUnitId.Attribute("type");
 
                                 if (xmlAtt == null || (xmlAtt != null && xmlAtt.Value == clsFile.SignatureType))
-                                    if (xUnitId.Value.ToString() == strSig)
+                                    if (xUnitId.Value == strSig)
                                     {
                                         #region Besonderheit Archive.NRW daogrp
 
@@ -2166,11 +2166,11 @@ namespace METS
                                         if (xDaoGrp == null)
                                         {
                                             #region keine daogrp vorhanden
-                                            xmlDaoGrp = xmlFileExt.CreateElement("ead:daogrp", ns.NamespaceName.ToString());
+                                            xmlDaoGrp = xmlFileExt.CreateElement("ead:daogrp", ns.NamespaceName);
                                             XmlAttribute xmlAtLinkGrp = xmlFileExt.CreateAttribute("linktype");
                                             xmlAtLinkGrp.Value = "extended";
                                             xmlDaoGrp.Attributes.Append(xmlAtLinkGrp);
-                                            xmlDaoLocNode = xmlFileExt.CreateElement("ead:daoloc", ns.NamespaceName.ToString());
+                                            xmlDaoLocNode = xmlFileExt.CreateElement("ead:daoloc", ns.NamespaceName);
                                             xmlDaoLocNode = AddAttributesDaoLoc(xmlDaoLocNode, clsFile, strDir);
                                             xmlDaoGrp.AppendChild(xmlDaoLocNode);
                                             #endregion
@@ -2185,7 +2185,7 @@ namespace METS
                                             if (xmlDaoLocNode == null)
                                             {
                                                 #region daogrp gefunden keine daoloc-Referenzen
-                                                xmlDaoLocNode = xmlDaoGrp.OwnerDocument.CreateElement("ead:daoloc", ns.NamespaceName.ToString());
+                                                xmlDaoLocNode = xmlDaoGrp.OwnerDocument.CreateElement("ead:daoloc", ns.NamespaceName);
                                                 xmlDaoLocNode = AddAttributesDaoLoc(xmlDaoLocNode, clsFile, strDir);
                                                 xmlDaoGrp.AppendChild(xmlDaoLocNode);
                                                 #endregion
@@ -2218,7 +2218,7 @@ namespace METS
                                                     {
                                                         xDaoLoc.SetAttributeValue("href", KonvTool.ReplaceLinkValue(clsFile.InternetDir + strDir + "/mets.xml"));
                                                     }
-                                                    XmlElement xmlNewDaoGrp = xmlFileExt.CreateElement("ead:daogrp", ns.NamespaceName.ToString());
+                                                    XmlElement xmlNewDaoGrp = xmlFileExt.CreateElement("ead:daogrp", ns.NamespaceName);
 
                                                     XElement xNewDaoGrp = XElement.Parse(xmlNewDaoGrp.OuterXml);
                                                     XAttribute xLink = new XAttribute("linktype", "extended");
@@ -2414,7 +2414,7 @@ namespace METS
                             foreach (var xSignature in lstSignatures)
                             {
 
-                                if (xSignature.Value.ToString() == strSig)
+                                if (xSignature.Value == strSig)
                                 {
 
                                     XElement xRemove = xEl.Element("altübform");
@@ -2542,7 +2542,7 @@ namespace METS
                             if (xEl.Element(ns + "unitid") != null)
                             {
                                 arch = string.Empty;
-                                arch = xEl.Element(ns + "unitid").Value.ToString();
+                                arch = xEl.Element(ns + "unitid").Value;
                             }
                         }
                         else
